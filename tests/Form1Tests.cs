@@ -1,0 +1,73 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DeviceDiscover.Tests
+{
+    public class Form1Tests : Form1Test
+    {
+        [Fact]
+        public void AnnouncementIsListedThenUpdatedInPlaceAndOneWithoutTypeValueIsNot()
+        {
+            var lv1 = Ui.Find<ListView>(form, "lv1");
+            Ui.Announce("uid-a", "RB-STB", "主题A");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-a") != null, 5000));
+            var row = Ui.Row(form, "uid-a");
+            Assert.Equal(new[] { "机顶盒", "127.0.0.1", "6000", "T1", "主题A", "uid-a", "7" },
+                row.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(s => s.Text));
+
+            Ui.Announce("uid-a", "RB-STB", "主题B");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-a")?.SubItems[5].Text == "主题B", 5000));
+
+            Ui.Send("Device UID: uid-bad\r\nDevice type\r\nDevice address: 127.0.0.1\r\nDevice port: 6000\r\nTheme code: T1\r\n");
+            Ui.Announce("uid-c", "phone", "主题C");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-c") != null, 5000));
+            Assert.Null(Ui.Row(form, "uid-bad"));
+            Assert.Equal(2, lv1.Items.Count);
+        }
+
+        [Fact]
+        public void SilentDeviceLeavesTheListAfterAbout30Seconds()
+        {
+            Ui.Announce("uid-silent", "control", "主题");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-silent") != null, 5000));
+            var sw = Stopwatch.StartNew();
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-silent") == null, 40000));
+            Assert.InRange(sw.ElapsedMilliseconds, 20000, 35000);
+        }
+
+        [Fact]
+        public void ProbeMatchReplyIsListedAsCamera()
+        {
+            using (var udp = new UdpClient())
+            {
+                byte[] reply = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"UTF-8\"?><ProbeMatch><Uuid>x</Uuid>" +
+                    "<MAC>aa-bb-cc-dd-ee-ff</MAC><IPv4Address>127.0.0.1</IPv4Address><HttpPort>8080</HttpPort></ProbeMatch>");
+                var group = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 37020);
+                Assert.True(Ui.WaitFor(() =>
+                {
+                    udp.Send(reply, reply.Length, group);
+                    return Ui.WaitFor(() => Ui.Row(form, "aa-bb-cc-dd-ee-ff") != null, 1000);
+                }, 25000));
+                var row = Ui.Row(form, "aa-bb-cc-dd-ee-ff");
+                Assert.Equal(new[] { "CamHIK", "127.0.0.1", "8080" },
+                    row.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(3).Select(s => s.Text));
+            }
+        }
+
+        [Fact]
+        public void CopyUidPutsTheSelectedRowsUidOnTheClipboard()
+        {
+            Ui.Announce("uid-copy", "stb", "主题");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-copy") != null, 5000));
+            Ui.Row(form, "uid-copy").Selected = true;
+            Ui.Find<Button>(form, "btnCpyUID").PerformClick();
+            Assert.Equal("uid-copy", Clipboard.GetText());
+        }
+    }
+}
