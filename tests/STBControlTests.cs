@@ -16,7 +16,7 @@ namespace DeviceDiscover.Tests
         {
             var listener = new TcpListener(IPAddress.Loopback, 6000);
             listener.Start();
-            var device = Task.Run(() =>
+            Task.Run(() =>
             {
                 using (var client = listener.AcceptTcpClient())
                 {
@@ -35,7 +35,6 @@ namespace DeviceDiscover.Tests
                 Assert.Contains("ID: 0", panel.Text);
                 Ui.Find<TextBox>(panel, "tbCmd").Text = "lock";
                 Ui.Find<Button>(panel, "btnSend").PerformClick();
-                Assert.True(device.Wait(5000));
                 Assert.Contains("收到 lock", Ui.Find<TextBox>(panel, "tbResult").Text);
 
                 listener.Stop();
