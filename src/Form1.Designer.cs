@@ -134,6 +134,7 @@ namespace DeviceDiscover
             this.cbDetail.Text = "详细信息";
             this.cbDetail.UseVisualStyleBackColor = true;
             this.cbDetail.Visible = false;
+            this.cbDetail.CheckedChanged += new System.EventHandler(this.cbDetail_CheckedChanged);
             // 
             // label1
             // 
@@ -156,6 +157,7 @@ namespace DeviceDiscover
             this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.pictureBox1.TabIndex = 9;
             this.pictureBox1.TabStop = false;
+            this.pictureBox1.Click += new System.EventHandler(this.pictureBox1_Click);
             this.pictureBox1.DoubleClick += new System.EventHandler(this.pictureBox1_DoubleClick);
             // 
             // lv1

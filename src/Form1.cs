@@ -232,10 +232,9 @@ namespace DeviceDiscover
 
             private static string GetValue(string item)
             {
-                // Only the text between the first and second colon is kept. "Device port: 6000\r"
-                // gives "6000", but a value with its own colon is cut short. A line with no colon
-                // gives null.
-                var parts = item.Split(':');
+                // All the text after the first colon is kept. "Device port: 6000\r" gives "6000",
+                // and a value with its own colon stays whole. A line with no colon gives null.
+                var parts = item.Split(new char[] { ':' }, 2);
                 if (parts.Count() < 2)
                 {
                     return null;
@@ -595,6 +594,14 @@ namespace DeviceDiscover
 
         private void ShowMessage(TextBox txtbox, string message)
         {
+            if (txtbox.InvokeRequired)
+            {
+                ShowMessageDelegate d = ShowMessage;
+                txtbox.Invoke(d, new object[] { txtbox, message });
+                return;
+            }
+
+            txtbox.AppendText(message + "\r\n");
         }
 
         private void ReceiveMessage(Object obj)

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -29,6 +30,22 @@ namespace DeviceDiscover.Tests
             Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-c") != null, 5000));
             Assert.Null(Ui.Row(form, "uid-bad"));
             Assert.Equal(2, lv1.Items.Count);
+        }
+
+        [Fact]
+        public void DetailBoxShowsWhatIsReceivedUntilTheLogoIsClickedAndAUidWithColonsIsListedWhole()
+        {
+            var tbRcv = Ui.Find<TextBox>(form, "tbRcv");
+            Ui.Find<CheckBox>(form, "cbDetail").Checked = true;
+            Assert.True(tbRcv.Visible);
+
+            Ui.Announce("00:11:22:33:44:55", "stb", "主题");
+            Assert.True(Ui.WaitFor(() => Ui.Row(form, "00:11:22:33:44:55") != null, 5000));
+            Assert.Contains("Device UID: 00:11:22:33:44:55", tbRcv.Text);
+
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Ui.Find<PictureBox>(form, "pictureBox1"), new object[] { EventArgs.Empty });
+            Assert.DoesNotContain("Device UID", tbRcv.Text);
         }
 
         [Fact]
