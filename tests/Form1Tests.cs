@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -43,8 +42,7 @@ namespace DeviceDiscover.Tests
             Assert.True(Ui.WaitFor(() => Ui.Row(form, "00:11:22:33:44:55") != null, 5000));
             Assert.Contains("Device UID: 00:11:22:33:44:55", tbRcv.Text);
 
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(Ui.Find<PictureBox>(form, "pictureBox1"), new object[] { EventArgs.Empty });
+            Ui.Raise(Ui.Find<PictureBox>(form, "pictureBox1"), "OnClick");
             Assert.DoesNotContain("Device UID", tbRcv.Text);
         }
 

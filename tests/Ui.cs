@@ -62,6 +62,12 @@ namespace DeviceDiscover.Tests
             return Find<ListView>(form, "lv1").Items.Cast<ListViewItem>().FirstOrDefault(i => i.SubItems[6].Text == uid);
         }
 
+        /// <summary>Raises a protected event method such as OnClick or OnDoubleClick on a control.</summary>
+        public static void Raise(Control control, string method)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
         public static void Announce(string uid, string type, string themeName, int port = 6000)
         {
             Send("Device UID: " + uid + "\r\nDevice ID: 7\r\nDevice type: " + type + "\r\nDevice address: 127.0.0.1\r\n" +
