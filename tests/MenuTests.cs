@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -58,18 +57,18 @@ namespace DeviceDiscover.Tests
             var box = new HttpListener();
             box.Prefixes.Add("http://127.0.0.1:6001/");
             box.Start();
-            var asked = Task.Run(() =>
+            string asked = null;
+            box.BeginGetContext(result =>
             {
-                var context = box.GetContext();
+                var context = box.EndGetContext(result);
+                asked = context.Request.Url.AbsolutePath;
                 context.Response.Close();
-                return context.Request.Url.AbsolutePath;
-            });
+            }, null);
             try
             {
                 Assert.True(Ui.ClosingMessageBox("成功", () => Click("unlockAppToolStripMenuItem")));
                 Assert.Equal(new[] { "connect.bat 127.0.0.1", "adb.exe shell wm overscan 0,0,0,0" }, Calls(2));
-                Assert.True(asked.Wait(1000));
-                Assert.Equal("/ExitApp", asked.Result);
+                Assert.Equal("/ExitApp", asked);
             }
             finally
             {
