@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using DeviceDiscover;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,7 +34,7 @@ namespace DeviceDiscover.Tests
     }
 
     /// <summary>
-    /// Drives the forms as a user would: shows Form1, sends announcements to it, pumps the UI
+    /// Drives the forms as a user would: sends announcements to Form1, pumps the UI
     /// thread until what is awaited shows.
     /// </summary>
     static class Ui
