@@ -99,21 +99,11 @@ namespace DeviceDiscover.Tests
         {
             string package = Path.Combine(Path.GetTempPath(), "app v2.apk");
             File.WriteAllText(package, "");
-            using (var timer = new Timer { Interval = 100 })
+            Assert.True(Ui.Answering("请选择安装包", dialog =>
             {
-                timer.Tick += (s, e) =>
-                {
-                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "请选择安装包");
-                    if (dialog != null)
-                    {
-                        timer.Stop();
-                        FileNameBox(dialog).Text = package;
-                        ((Button)dialog.AcceptButton).PerformClick();
-                    }
-                };
-                timer.Start();
-                Click("updateAPKToolStripMenuItem");
-            }
+                FileNameBox(dialog).Text = package;
+                ((Button)dialog.AcceptButton).PerformClick();
+            }, () => Click("updateAPKToolStripMenuItem")));
             Assert.Equal(new[] { "connect.bat 127.0.0.1", "apk-install.bat " + package, "scrcpy.exe -s 127.0.0.1:5555" }, Calls(3));
         }
 

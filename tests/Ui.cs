@@ -67,10 +67,10 @@ namespace DeviceDiscover.Tests
             typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
 
-        public static void Announce(string uid, string type, string themeName, int port = 6000)
+        public static void Announce(string uid, string type, string themeName)
         {
             Send("Device UID: " + uid + "\r\nDevice ID: 7\r\nDevice type: " + type + "\r\nDevice address: 127.0.0.1\r\n" +
-                 "Device port: " + port + "\r\nTheme code: T1\r\nTheme name: " + themeName + "\r\n");
+                 "Device port: 6000\r\nTheme code: T1\r\nTheme name: " + themeName + "\r\n");
         }
 
         public static void Send(string text)
@@ -85,16 +85,26 @@ namespace DeviceDiscover.Tests
         /// <summary>Runs action; a message box with this caption that opens meanwhile is closed. Returns whether one opened.</summary>
         public static bool ClosingMessageBox(string caption, Action action)
         {
+            return Answering(caption, box => box.Close(), action);
+        }
+
+        /// <summary>
+        /// Runs action, which opens a modal window; the first window with this caption that opens
+        /// meanwhile is handed to answer, which must close it. Returns whether one opened.
+        /// </summary>
+        public static bool Answering(string caption, Action<Form> answer, Action action)
+        {
             bool seen = false;
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) =>
                 {
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption);
-                    if (box != null)
+                    var window = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == caption);
+                    if (window != null)
                     {
+                        timer.Stop();
                         seen = true;
-                        box.Close();
+                        answer(window);
                     }
                 };
                 timer.Start();
