@@ -31,13 +31,17 @@ namespace DeviceDiscover
 
 
         /// <summary>
-        /// Called from timer threads. A UID not in the list is ignored without a redraw.
+        /// Called from timer threads. A UID not in the list is ignored without a redraw. mDevices
+        /// is used from several threads, so each use holds its lock.
         /// </summary>
         public void RemoveDeviceFromList(string uid)
         {
-            if (mDevices.Remove(uid))
+            lock (mDevices)
             {
-                UpdateList(lv1);
+                if (mDevices.Remove(uid))
+                {
+                    UpdateList(lv1);
+                }
             }
         }
 
@@ -50,8 +54,8 @@ namespace DeviceDiscover
             private Form1 mForm;
             private System.Threading.Timer mTmr;
             /// <summary>
-            /// Runs on a thread-pool thread. The TTL &gt; 0 check means removal is asked for only
-            /// once; after that the TTL stays at 0 and further ticks do nothing.
+            /// Runs on a thread-pool thread. Removal is asked for once, when the TTL reaches 0, and
+            /// then the timer is stopped.
             /// </summary>
             private static void TTLTmrCallback(object obj)
             {
@@ -62,6 +66,7 @@ namespace DeviceDiscover
                     if (d.mTTL <= 0)
                     {
                         d.mForm.RemoveDeviceFromList(d.mDeviceUID);
+                        d.StopTmr();
                     }
                 }
                   
@@ -350,8 +355,8 @@ namespace DeviceDiscover
         
             /// <summary>
             /// Missing values for type, address, port or theme code reject the whole announcement
-            /// (null). A missing UID or theme name is filled with "" or "Undef" instead. A missing
-            /// ID keeps "".
+            /// (null), and so does an announcement with no type line. A missing UID or theme name is
+            /// filled with "" or "Undef" instead. A missing ID keeps "".
             /// </summary>
             static public RbDevice Parse(string bcast, Form1 form)
             {
@@ -444,6 +449,11 @@ namespace DeviceDiscover
                     
                 }
 
+                if (d.mDeviceType == null)
+                {
+                    d.StopTmr();
+                    return null;
+                }
                 return d;
             }
             static public RbDevice ParseHik(string bcast, Form1 form)
@@ -557,22 +567,23 @@ namespace DeviceDiscover
         }
 
         /// <summary>
-        /// Called from the receive thread, the probe thread and timer callbacks. It moves itself
-        /// onto the UI thread with Invoke, and that call blocks until the redraw is done.
+        /// Called from the receive thread, the probe thread and timer callbacks, which hold the
+        /// lock on mDevices. It moves itself onto the UI thread with BeginInvoke, which does not
+        /// wait for the redraw, so the lock is not held while the UI thread waits for it.
         /// </summary>
         private void UpdateList(ListView lview)
         {
             if (lview.InvokeRequired)
             {
                 UpdateListDelegate d = UpdateList;
-                lview.Invoke(d, new object[] { lview });
+                lview.BeginInvoke(d, new object[] { lview });
                 return;
             }
 
             // mLastDevices holds a copy of the entries shown at the last redraw.
-            mLastDevices = new Dictionary<String, RbDevice>(mDevices);
+            lock (mDevices) mLastDevices = new Dictionary<String, RbDevice>(mDevices);
             lview.Items.Clear();
-            foreach (var item in mDevices.Values)
+            foreach (var item in mLastDevices.Values)
             {
                 // The first column (" ", width 10) is the item's own empty text. The sub-items
                 // must be added in the same order as the columns made in Form1_Load, with ID after
@@ -623,30 +634,33 @@ namespace DeviceDiscover
                              senderEndPoint,
                              message));
                     
-                    if (dev != null)
+                    lock (mDevices)
                     {
-                        if (mDevices.ContainsKey(dev.GetDeviceUID()))
+                        if (dev != null)
                         {
-                            RbDevice d;
-                            mDevices.TryGetValue(dev.GetDeviceUID(), out d);
-
-                            if (d != null)
+                            if (mDevices.ContainsKey(dev.GetDeviceUID()))
                             {
-                                d.RefreshTTL();
-                                if (d.Update(message))
+                                RbDevice d;
+                                mDevices.TryGetValue(dev.GetDeviceUID(), out d);
+
+                                if (d != null)
                                 {
-                                    UpdateList(lv1);
-                                }   
+                                    d.RefreshTTL();
+                                    if (d.Update(message))
+                                    {
+                                        UpdateList(lv1);
+                                    }   
+                                }
+                                // The freshly parsed duplicate's own timer is stopped here; left
+                                // running, it would count down and, about 30 s later, remove the live
+                                // entry that shares its UID.
+                                dev.StopTmr();
                             }
-                            // The freshly parsed duplicate's own timer is stopped here; left
-                            // running, it would count down and, about 30 s later, remove the live
-                            // entry that shares its UID.
-                            dev.StopTmr();
-                        }
-                        else
-                        {
-                            mDevices.Add(dev.GetDeviceUID(), dev);
-                            UpdateList(lv1);
+                            else
+                            {
+                                mDevices.Add(dev.GetDeviceUID(), dev);
+                                UpdateList(lv1);
+                            }
                         }
                     }
 
@@ -738,29 +752,34 @@ namespace DeviceDiscover
                             String.Format("{0}\r\n{1}",
                                 mCastPoint,
                                 message));
-                        if (dev != null)
+                        lock (mDevices)
                         {
-                            if (mDevices.ContainsKey(dev.GetDeviceUID()))
+                            if (dev != null)
                             {
-                                RbDevice d;
-                                mDevices.TryGetValue(dev.GetDeviceUID(), out d);
-
-                                if (d != null)
+                                if (mDevices.ContainsKey(dev.GetDeviceUID()))
                                 {
-                                    d.RefreshTTL();
-                                    if (d.Update(message))
-                                    {
-                                        UpdateList(lv1);
-                                    }
-                                }
+                                    RbDevice d;
+                                    mDevices.TryGetValue(dev.GetDeviceUID(), out d);
 
-                                dev.StopTmr();
-                            }
-                            else
-                            {
-                                Console.WriteLine("Add device into list");
-                                mDevices.Add(dev.GetDeviceUID(), dev);
-                                UpdateList(lv1);
+                                    if (d != null)
+                                    {
+                                        d.RefreshTTL();
+                                        // Update reads text lines, so the reply's address and port
+                                        // are handed to it as such lines.
+                                        if (d.Update("Device address: " + dev.GetDeviceIP() + "\nDevice port: " + dev.GetDevicePort()))
+                                        {
+                                            UpdateList(lv1);
+                                        }
+                                    }
+
+                                    dev.StopTmr();
+                                }
+                                else
+                                {
+                                    Console.WriteLine("Add device into list");
+                                    mDevices.Add(dev.GetDeviceUID(), dev);
+                                    UpdateList(lv1);
+                                }
                             }
                         }
 
@@ -805,7 +824,7 @@ namespace DeviceDiscover
             threadEnable = false;
 
             threadHikEnable = false;
-            mDevices.Clear();
+            lock (mDevices) mDevices.Clear();
         }
 
         private void lv1_DoubleClick(object sender, EventArgs e)

@@ -12,7 +12,7 @@ namespace DeviceDiscover.Tests
     public class Form1Tests : Form1Test
     {
         [Fact]
-        public void AnnouncementIsListedThenUpdatedInPlaceAndOneWithoutTypeValueIsNot()
+        public void AnnouncementIsListedThenUpdatedInPlaceAndOnesWithoutATypeAreNot()
         {
             var lv1 = Ui.Find<ListView>(form, "lv1");
             Ui.Announce("uid-a", "RB-STB", "主题A");
@@ -25,9 +25,11 @@ namespace DeviceDiscover.Tests
             Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-a")?.SubItems[5].Text == "主题B", 5000));
 
             Ui.Send("Device UID: uid-bad\r\nDevice type\r\nDevice address: 127.0.0.1\r\nDevice port: 6000\r\nTheme code: T1\r\n");
+            Ui.Send("Device UID: uid-none\r\nDevice address: 127.0.0.1\r\nDevice port: 6000\r\nTheme code: T1\r\n");
             Ui.Announce("uid-c", "phone", "主题C");
             Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-c") != null, 5000));
             Assert.Null(Ui.Row(form, "uid-bad"));
+            Assert.Null(Ui.Row(form, "uid-none"));
             Assert.Equal(2, lv1.Items.Count);
         }
 
@@ -54,6 +56,25 @@ namespace DeviceDiscover.Tests
             var sw = Stopwatch.StartNew();
             Assert.True(Ui.WaitFor(() => Ui.Row(form, "uid-silent") == null, 40000));
             Assert.InRange(sw.ElapsedMilliseconds, 20000, 35000);
+        }
+
+        [Fact]
+        public void DevicesDroppedByTheirTimersWhileOthersAnnounceLeaveTheListWhole()
+        {
+            var lv1 = Ui.Find<ListView>(form, "lv1");
+            for (int i = 0; i < 100; i++) Ui.Announce("old-" + i, "stb", "主题");
+            Assert.True(Ui.WaitFor(() => lv1.Items.Count == 100, 10000));
+            Exception error = null;
+            var timers = Enumerable.Range(0, 4).Select(t => new System.Threading.Thread(() =>
+            {
+                try { for (int i = t; i < 100; i += 4) form.RemoveDeviceFromList("old-" + i); }
+                catch (Exception e) { error = e; }
+            })).ToList();
+            timers.ForEach(t => t.Start());
+            for (int i = 0; i < 100; i++) Ui.Announce("new-" + i, "stb", "主题");
+            Assert.True(Ui.WaitFor(() => timers.All(t => !t.IsAlive) && lv1.Items.Count == 100 && Ui.Row(form, "new-99") != null, 20000));
+            Assert.Null(error);
+            Assert.All(Enumerable.Range(0, 100), i => Assert.NotNull(Ui.Row(form, "new-" + i)));
         }
 
         [Fact]
