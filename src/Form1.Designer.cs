@@ -42,7 +42,7 @@ namespace DeviceDiscover
             this.lockAppToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.unlockAppToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.shutAppToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.controlPanelToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.updateAPKToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.connectScreen = new System.Windows.Forms.ToolStripMenuItem();
             this.ofd1 = new System.Windows.Forms.OpenFileDialog();
@@ -91,7 +91,7 @@ namespace DeviceDiscover
             this.btnCmd.TabIndex = 15;
             this.btnCmd.Text = "STB控制";
             this.btnCmd.UseVisualStyleBackColor = true;
-            this.btnCmd.Click += new System.EventHandler(this.button1_Click);
+            this.btnCmd.Click += new System.EventHandler(this.btnCmd_Click);
             // 
             // tbRcv
             // 
@@ -183,7 +183,7 @@ namespace DeviceDiscover
             this.lockAppToolStripMenuItem,
             this.unlockAppToolStripMenuItem,
             this.shutAppToolStripMenuItem,
-            this.toolStripMenuItem1,
+            this.controlPanelToolStripMenuItem,
             this.updateAPKToolStripMenuItem,
             this.connectScreen,
             this.stbFileManage});
@@ -211,12 +211,12 @@ namespace DeviceDiscover
             this.shutAppToolStripMenuItem.Text = "关闭应用";
             this.shutAppToolStripMenuItem.Click += new System.EventHandler(this.shutAppToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem1
+            // controlPanelToolStripMenuItem
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(240, 30);
-            this.toolStripMenuItem1.Text = "控制面板";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
+            this.controlPanelToolStripMenuItem.Name = "controlPanelToolStripMenuItem";
+            this.controlPanelToolStripMenuItem.Size = new System.Drawing.Size(240, 30);
+            this.controlPanelToolStripMenuItem.Text = "控制面板";
+            this.controlPanelToolStripMenuItem.Click += new System.EventHandler(this.controlPanelToolStripMenuItem_Click);
             // 
             // updateAPKToolStripMenuItem
             // 
@@ -282,7 +282,7 @@ namespace DeviceDiscover
         private System.Windows.Forms.ToolStripMenuItem lockAppToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem unlockAppToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem shutAppToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem controlPanelToolStripMenuItem;
         private System.Windows.Forms.Button btnCmd;
         private System.Windows.Forms.ToolStripMenuItem updateAPKToolStripMenuItem;
         private System.Windows.Forms.OpenFileDialog ofd1;

@@ -1094,7 +1094,7 @@ namespace DeviceDiscover
             }
         }
 
-        private void toolStripMenuItem1_Click(object sender, EventArgs e)
+        private void controlPanelToolStripMenuItem_Click(object sender, EventArgs e)
         {
             RbDevice d = (RbDevice)lv1.SelectedItems[0].Tag;
             // Passes the device's announced port, not the HTTP port.
@@ -1102,7 +1102,7 @@ namespace DeviceDiscover
             Frm.Show();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnCmd_Click(object sender, EventArgs e)
         {
             STBControl Frm = new STBControl("127.0.0.1", "6000","0");
             Frm.Show();

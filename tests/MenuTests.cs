@@ -86,7 +86,7 @@ namespace DeviceDiscover.Tests
         [Fact]
         public void ControlPanelOpensAtTheAnnouncedPortWithTheId()
         {
-            Click("toolStripMenuItem1");
+            Click("controlPanelToolStripMenuItem");
             using (var panel = Application.OpenForms.OfType<STBControl>().Single())
             {
                 Assert.Contains("127.0.0.1:6000", panel.Text);
