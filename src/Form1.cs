@@ -594,7 +594,7 @@ namespace DeviceDiscover
                 itm.SubItems.Add(item.GetDevicePort());
                 itm.SubItems.Add(item.GetThemeCode());
                 itm.SubItems.Add(item.GetThemeName());
-                var subitm = itm.SubItems.Add(item.GetDeviceUID());
+                itm.SubItems.Add(item.GetDeviceUID());
                 itm.Tag = item;
 
                 itm.SubItems.Add(item.GetDeviceID());
@@ -829,7 +829,6 @@ namespace DeviceDiscover
 
         private void lv1_DoubleClick(object sender, EventArgs e)
         {
-            ListView lview = (ListView)sender;
             foreach (ListViewItem item in lv1.SelectedItems)
             {
                 RbDevice d = (RbDevice)item.Tag;
@@ -910,7 +909,7 @@ namespace DeviceDiscover
         void stbConnAndOp(string IP, string opFile)
         {
 
-            string paraFilePath = string.Format(@".\tools\");
+            string paraFilePath = @".\tools\";
             Process p = new Process();
             // Process.StartInfo defaults to shell execute here. That makes the working directory
             // the place the bare file name is found in. The ".\tools\" path is relative to the
@@ -961,7 +960,7 @@ namespace DeviceDiscover
         void stbOp(string IP, int op)
         {
 
-            string paraFilePath = string.Format(@".\tools\");
+            string paraFilePath = @".\tools\";
             Process p = new Process();
             p.StartInfo.WorkingDirectory = paraFilePath;
             p.StartInfo.FileName = "adb.exe";
@@ -984,7 +983,7 @@ namespace DeviceDiscover
                     MessageBox.Show(ax.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                 }
-                p.StartInfo.Arguments = string.Format("shell wm overscan 0,-20,0,-20");
+                p.StartInfo.Arguments = "shell wm overscan 0,-20,0,-20";
                 try
                 {
                     p.Start();
@@ -1007,7 +1006,7 @@ namespace DeviceDiscover
             }
             else if (op == 2)
             {
-                p.StartInfo.Arguments = string.Format("shell wm overscan 0,0,0,0");
+                p.StartInfo.Arguments = "shell wm overscan 0,0,0,0";
                 try
                 {
                     p.Start();
@@ -1029,7 +1028,7 @@ namespace DeviceDiscover
                 {
                     // Waits up to 6000 ms. Errors and non-success replies are ignored, and success
                     // is reported anyway.
-                    String ret = GetHttpResponse(url, 6000);
+                    GetHttpResponse(url, 6000);
 
                 }
                 catch (Exception)
