@@ -676,7 +676,7 @@ namespace DeviceDiscover
 
         private void HikDiscover(Object obj)
         {
-            IPEndPoint mCastPoint = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 37020);
+            IPEndPoint senderEndPoint = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 37020);
             IPEndPoint remoteEP =   new IPEndPoint(IPAddress.Parse("239.255.255.250"), 37020);
             
             Console.WriteLine("HikDiscover - create clients");
@@ -737,8 +737,8 @@ namespace DeviceDiscover
                     while (recvClient != null && recvClient.Available > 0)
                     {
                         Console.WriteLine("{0} bytes to be recv", recvClient.Available);
-                        var data = recvClient.Receive(ref mCastPoint);
-                        Console.WriteLine("HikDiscover - recv {0} msg from {1}", data.Length, mCastPoint);
+                        var data = recvClient.Receive(ref senderEndPoint);
+                        Console.WriteLine("HikDiscover - recv {0} msg from {1}", data.Length, senderEndPoint);
                         if (data == null)
                         {
                             break;
@@ -750,7 +750,7 @@ namespace DeviceDiscover
                         
                         ShowMessage(tbRcv,
                             String.Format("{0}\r\n{1}",
-                                mCastPoint,
+                                senderEndPoint,
                                 message));
                         lock (mDevices)
                         {
@@ -788,8 +788,8 @@ namespace DeviceDiscover
 
                     // The wait is 100 × 100 ms, about 10 s between rounds, checking the flag each
                     // time so closing is seen within about 100 ms.
-                    int la = 100;
-                    while (threadHikEnable && (la-- > 0))
+                    int waits = 100;
+                    while (threadHikEnable && (waits-- > 0))
                     {
                         Thread.Sleep(100);
                     }
@@ -909,12 +909,12 @@ namespace DeviceDiscover
         void stbConnAndOp(string IP, string opFile)
         {
 
-            string paraFilePath = @".\tools\";
+            string toolsPath = @".\tools\";
             Process p = new Process();
             // Process.StartInfo defaults to shell execute here. That makes the working directory
             // the place the bare file name is found in. The ".\tools\" path is relative to the
             // current directory, not the exe folder.
-            p.StartInfo.WorkingDirectory = paraFilePath;
+            p.StartInfo.WorkingDirectory = toolsPath;
             p.StartInfo.FileName = opFile;
             p.StartInfo.Arguments = IP;
 
@@ -960,9 +960,9 @@ namespace DeviceDiscover
         void stbOp(string IP, int op)
         {
 
-            string paraFilePath = @".\tools\";
+            string toolsPath = @".\tools\";
             Process p = new Process();
-            p.StartInfo.WorkingDirectory = paraFilePath;
+            p.StartInfo.WorkingDirectory = toolsPath;
             p.StartInfo.FileName = "adb.exe";
 
             if (op == 1)
