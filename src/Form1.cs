@@ -695,10 +695,10 @@ namespace DeviceDiscover
 
             // Both clients join the group. Probes go out through client; replies are read only on
             // recvClient, which is bound to 37020.
-            client.JoinMulticastGroup(IPAddress.Parse("239.255.255.250"));
+            client.JoinMulticastGroup(remoteEP.Address);
             if (recvClient != null)
             {
-                recvClient.JoinMulticastGroup(IPAddress.Parse("239.255.255.250"));
+                recvClient.JoinMulticastGroup(remoteEP.Address);
                 recvClient.MulticastLoopback = false;
             }
 
